@@ -6,9 +6,6 @@ namespace Gra_Branotor.Classes
 {
     #region Player Info
 
-    public delegate void NoLivesEvent(NoLivesArgs e);
-    public delegate void TowerBuiltEvent(TowerBuiltArgs e);
-
     public class PlayerInfo
     {
         public event NoLivesEvent NoLives;

@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework;
 
 namespace Gra_Branotor.Classes
 {
-    public delegate void WaveEndedEvent(WaveEndedArgs e);
-    
     public class Wave
     {
         public bool Running;

@@ -15,7 +15,9 @@ namespace Gra_Branotor.Classes
         public List<Wave> WavesFinished { get; private set; }
         public Wave CurrentWave { get; private set; }
         public int TimeFromLastSpawn { get; private set; }
-        public string WaveDisplay { get; private set; }
+        // Read from the lists each time, so waves added after construction count: for example,
+        // 2 of 5 waves finished gives "2 / 5".
+        public string WaveDisplay { get { return WavesFinished.Count + " / " + Waves.Count; } }
 
         public WaveHandler()
         {
@@ -96,8 +98,6 @@ namespace Gra_Branotor.Classes
         }
         private void _updateWaveDisplay()
         {
-            // For example, 2 of 5 waves finished gives "2 / 5".
-            WaveDisplay = WavesFinished.Count + " / " + Waves.Count;
             if(WavesFinished.Count == Waves.Count)
                 if(AllWavesCompleted != null) AllWavesCompleted(EventArgs.Empty);
         }

@@ -204,7 +204,7 @@ namespace Gra_Branotor.Tests
         }
 
         [Fact]
-        public void Pause_EscapeBlursTheFrameAndTheMenuResumesResetsOrExits()
+        public async Task Pause_EscapeBlursTheFrameAndTheMenuResumesResetsOrExits()
         {
             using (var play = new Play())
             {
@@ -235,7 +235,8 @@ namespace Gra_Branotor.Tests
                 play.NewGame();
                 play.Press(Keys.Escape);
                 play.Click(play.Get<Rectangle>("pExitRectangle"));
-                Assert.True(Task.Run(() => play.Game.Run()).Wait(5000));
+                var run = Task.Run(() => play.Game.Run());
+                Assert.Same(run, await Task.WhenAny(run, Task.Delay(5000)));
             }
         }
 

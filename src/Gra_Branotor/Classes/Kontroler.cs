@@ -14,6 +14,7 @@ namespace Gra_Branotor.Classes
     {
         // Krypton's view is 100 units high, centred on the origin (TowerDefence's projection).
         private const float verticalUnits = 100f;
+        private static readonly Vector2[] outlineOffsets = { new Vector2(-1, 0), new Vector2(1, 0), new Vector2(0, -1), new Vector2(0, 1) };
 
         public static GraphicsDeviceManager Grafika;
         public static ContentManager Kontent;
@@ -29,7 +30,7 @@ namespace Gra_Branotor.Classes
         public static void DrawText(SpriteBatch spriteBatch, string text, Color outline, Color fill, float scale, float rotation, Vector2 position, SpriteFont font)
         {
             Vector2 origin = font.MeasureString(text) / 2;
-            foreach (var offset in new[] { new Vector2(-1, 0), new Vector2(1, 0), new Vector2(0, -1), new Vector2(0, 1) })
+            foreach (var offset in outlineOffsets)
                 spriteBatch.DrawString(font, text, position + offset, outline, rotation, origin, scale, SpriteEffects.None, 1);
             spriteBatch.DrawString(font, text, position, fill, rotation, origin, scale, SpriteEffects.None, 0);
         }

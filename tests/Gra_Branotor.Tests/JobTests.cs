@@ -180,7 +180,7 @@ namespace Gra_Branotor.Tests
             {
                 play.NewGame();
                 Tower orc = play.Build("Orc", 6, 3);
-                Assert.Equal(new[] { 20, 7, 3, 1000 }, new[] { "costDisplay", "damageDisplay", "rangeDisplay", "delayDisplay" }.Select(play.Get<int>));
+                Assert.Equal(new[] { 20, 7, 3, 800 }, new[] { "costDisplay", "damageDisplay", "rangeDisplay", "delayDisplay" }.Select(play.Get<int>));
                 Assert.Equal("Zabójstwa do następnego poziomu: 8", play.Get<string>("bottomDisplayString"));
 
                 play.Click(play.Tile(6, 3));

@@ -74,6 +74,10 @@ namespace Gra_Branotor.Tests
                 Assert.Equal(20, orc.KillsToNextLevel);
                 Assert.Equal(50, orc.MoneyToLevelUp);
 
+                player.Gold = 100;
+                orc.TryUpgrade();
+                Assert.Equal(2, orc.Level);
+
                 var electro = new TElectro(play.Map, new Vector2(12, 10), 1);
                 player.Gold = 1000;
                 Assert.True(electro.Buy(player, null));
@@ -98,6 +102,9 @@ namespace Gra_Branotor.Tests
                 Assert.Equal(75 - 25 + 20, player.Gold);
                 Assert.Empty(player.Buildings);
                 Assert.DoesNotContain(new Vector2(10, 10), play.Map.BlockedTiles);
+
+                Assert.True(ice.Buy(null, null));
+                Assert.Equal(75 - 25 + 20 - 25, player.Gold);
             }
         }
 

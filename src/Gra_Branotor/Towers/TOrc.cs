@@ -17,11 +17,10 @@ namespace Gra_Branotor.Towers
         {
             this.Name = "Orc";
             this.Level = level;
-            // This has to run after Level and before Texture, because it loads per-level assets.
-            // The AttackSpeed value of 1000 set on the next line overrides the level's own value
-            // until the tower levels up.
-            this.calculateVars();
+            // AttackSpeed keeps 1000 only for a level that calculateVars does not know.
             this.AttackSpeed = 1000;
+            // This has to run after Level and before Texture, because it loads per-level assets.
+            this.calculateVars();
             this.towerEffect = TowerEffectType.None;
             this.projectileAssetName = "Towers/" + this.Name + "/shoot";
             this.Texture = Kontroler.Kontent.Load<Texture2D>("Towers/" + this.Name + "/Level " + this.Level + "/main");

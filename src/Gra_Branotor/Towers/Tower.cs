@@ -106,9 +106,9 @@ namespace Gra_Branotor.Towers
             if (!map.BlockedTiles.Contains(RelativePosition)) //if the current tile isn't occupied
             {
                 // The first PlayerInfo seen is kept for later gold changes in Sell and TryUpgrade;
-                // the gold check below still reads the argument passed in.
+                // the gold check below reads the argument passed in, or the kept one when it is null.
                 if (playerInfo == null) playerInfo = information;
-                if (information.Gold >= Cost)
+                if ((information ?? playerInfo).Gold >= Cost)
                 {
                     #region assigning fields to members
                     lightTexture = gLightTexture;
@@ -434,8 +434,8 @@ namespace Gra_Branotor.Towers
         /// <returns>True if this instance has the required amount of kills, false otherwise.</returns>
         public bool IsAbleToAdvance()
         {
-            // Side effect: ReadyToAdvance becomes true as soon as it is met and is never reset
-            // here, which TryUpgrade relies on.
+            // Side effect: ReadyToAdvance becomes true as soon as it is met and is not reset
+            // here; TryUpgrade relies on it and clears it on each level-up.
             if (Kills >= KillsToNextLevel && CanAdvance)
             {
                 ReadyToAdvance = true;
@@ -509,6 +509,7 @@ namespace Gra_Branotor.Towers
             if (CanAdvance && ReadyToAdvance && playerInfo.Gold >= MoneyToLevelUp)
             {
                 playerInfo.Gold -= MoneyToLevelUp;
+                ReadyToAdvance = false;
                 levelUp();
             }
         }

@@ -1041,7 +1041,9 @@ namespace Gra_Branotor
             // 437 x 224. The sample offsets are recomputed for that size.
             renderTargetWidth = pausedScreenshot.Width / 2;
             renderTargetHeight = pausedScreenshot.Height / 2;
-            // New targets are made on every pause and the old ones are not disposed in this class.
+            // New targets are made on every pause, and the previous pause's targets are released.
+            if (renderTarget1 != null) renderTarget1.Dispose();
+            if (renderTarget2 != null) renderTarget2.Dispose();
             renderTarget1 = new RenderTarget2D(GraphicsDevice, renderTargetWidth, renderTargetHeight, false, GraphicsDevice.PresentationParameters.BackBufferFormat, DepthFormat.None);
             renderTarget2 = new RenderTarget2D(GraphicsDevice, renderTargetWidth, renderTargetHeight, false, GraphicsDevice.PresentationParameters.BackBufferFormat, DepthFormat.None);
             gaussianBlur.ComputeOffsets(renderTargetWidth, renderTargetHeight);

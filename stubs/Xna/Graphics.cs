@@ -80,6 +80,14 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             if (this.data != null) Array.Copy(this.data, data, Math.Min(data.Length, this.data.Length));
         }
+
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            data = null;
+            IsDisposed = true;
+        }
     }
 
     public class RenderTarget2D : Texture2D
@@ -160,6 +168,8 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             if (resource == null) throw new ArgumentNullException("texture");
             if (!begun) throw new InvalidOperationException("Begin must be called successfully before a Draw can be called.");
+            Texture2D texture = resource as Texture2D;
+            if (texture != null && texture.IsDisposed) throw new ObjectDisposedException("Texture2D");
         }
     }
 }

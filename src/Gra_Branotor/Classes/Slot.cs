@@ -91,7 +91,9 @@ namespace Gra_Branotor.Classes
             this.PreviewTowerRectangle = new Rectangle((int)this.Position.X, (int)this.Position.Y, this.PreviewTowerTexture.Width, this.PreviewTowerTexture.Height);
 
             // Builds a 32x32 white overlay at alpha 50 to mark the hovered tile. The array is 32 *
-            // 32 = 1024 entries long, which SetData needs to match the texture size.
+            // 32 = 1024 entries long, which SetData needs to match the texture size. The overlay
+            // from an earlier click is released first.
+            if (this.PreciseHelperText != null) this.PreciseHelperText.Dispose();
             this.PreciseHelperText = new Texture2D(graphicsDevice, 32, 32, false, SurfaceFormat.Color);
             Color[] imagedata = new Color[1024];
             for (int i = 0; i < imagedata.Length; i++) imagedata[i] = Color.FromNonPremultiplied(255, 255, 255, 50);

@@ -401,7 +401,7 @@ namespace Gra_Branotor
                     building.Update(gameTime);
                 }
 
-                foreach (var item in menuIcons)
+                foreach (var item in menuIcons.Where(i => !i.Key.Sold))
                 {
                     item.Value.Item1.Update(mouseRectangle, mouseState, previousMouseState);
                     item.Value.Item2.Update(mouseRectangle, mouseState, previousMouseState);                    
@@ -694,8 +694,8 @@ namespace Gra_Branotor
                     }
                 }
                 projectiles.FindAll(p => p.Active).ForEach(p => p.Draw(spriteBatch));
-                // Icons of towers that were sold are filtered out when drawing, but they stay in
-                // menuIcons and still receive Update calls.
+                // Icons of towers that were sold stay in menuIcons, but they are filtered out
+                // here and in Update.
                 foreach (var item in menuIcons.Where(i => !i.Key.Sold).ToDictionary(i => i.Key, i => i.Value))
                 {
                     item.Value.Item1.Draw(spriteBatch);

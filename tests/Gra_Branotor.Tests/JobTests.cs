@@ -76,6 +76,11 @@ namespace Gra_Branotor.Tests
                 play.Move(300, 200);
                 Assert.Equal(new Vector2(300, 200), new Vector2(ice.PreviewTowerRectangle.X, ice.PreviewTowerRectangle.Y));
                 Assert.Equal(play.Tile(10, 7), ice.PreciseHelperRect);
+
+                play.Move(768, 200);
+                Assert.Equal(play.Tile(10, 7), ice.PreciseHelperRect);
+                play.Click(768, 200);
+                Assert.Empty(play.Player.Buildings);
             }
         }
 
@@ -196,10 +201,15 @@ namespace Gra_Branotor.Tests
                 Assert.Equal(11, orc.Damage);
                 Assert.Equal(45 - 20, play.Player.Gold);
 
+                orc.Kills = 20;
                 play.Click(sell);
                 Assert.Equal(25 + 20, play.Player.Gold);
                 Assert.Empty(play.Player.Buildings);
                 Assert.DoesNotContain(new Vector2(6, 3), play.Map.BlockedTiles);
+
+                play.Player.Gold = 50;
+                play.Click(upgrade);
+                Assert.Equal(50, play.Player.Gold);
             }
         }
 

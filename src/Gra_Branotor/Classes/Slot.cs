@@ -106,9 +106,9 @@ namespace Gra_Branotor.Classes
                 this.PreviewTowerRectangle.X = mouseState.X;
                 this.PreviewTowerRectangle.Y = mouseState.Y;
 
-                // Tiles are looked up only while the cursor is not past the map's widest point, so
+                // Tiles are looked up only while the cursor is left of the map's widest point, so
                 // hovering the shop leaves the last tile highlighted.
-                if (this.PreviewTowerRectangle.X <= map.WidestPoint)
+                if (this.PreviewTowerRectangle.X < map.WidestPoint)
                 {
                     Tile currentTileHovered = map.GetTileByXAndY(this.PreviewTowerRectangle.X, this.PreviewTowerRectangle.Y);
                     // Moves the highlight only when the hovered tile changes, which avoids
@@ -133,7 +133,7 @@ namespace Gra_Branotor.Classes
         public void Drop(PlayerInfo playerInfo, Map map, Texture2D shitmag)
         {
             // Dropping beyond the map places nothing, but the slot still detaches below.
-            if (this.PreviewTowerRectangle.X <= map.WidestPoint)
+            if (this.PreviewTowerRectangle.X < map.WidestPoint)
             {
                 Tile tileHovered = map.GetTileByXAndY(this.PreviewTowerRectangle.X, this.PreviewTowerRectangle.Y);
                 IArchitecture newTower;

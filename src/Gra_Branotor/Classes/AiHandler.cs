@@ -81,12 +81,12 @@ namespace Gra_Branotor.Classes
                 {
                     monster.ChangeFacingDirection("right");
                     monster.Rectangle.X += speedInPx;
-                    monster.Temp += speedInPx;
-                    // A tile is 32 pixels; the check uses ==, so speedInPx must divide 32 or Temp
-                    // skips past it and the tile is never completed.
-                    if (monster.Temp == 32)
+                    monster.PixelsIntoTile += speedInPx;
+                    // A tile is 32 pixels; the check uses ==, so speedInPx must divide 32 or
+                    // PixelsIntoTile skips past it and the tile is never completed.
+                    if (monster.PixelsIntoTile == 32)
                     {
-                        monster.Temp = 0;
+                        monster.PixelsIntoTile = 0;
                         monster.RelativePosition.X += 1;
                         monster.MoveHistory.Add(nextTile.RelativePosition);
                     }
@@ -95,10 +95,10 @@ namespace Gra_Branotor.Classes
                 {
                     monster.ChangeFacingDirection("left");
                     monster.Rectangle.X -= speedInPx;
-                    monster.Temp += speedInPx;
-                    if (monster.Temp == 32)
+                    monster.PixelsIntoTile += speedInPx;
+                    if (monster.PixelsIntoTile == 32)
                     {
-                        monster.Temp = 0;
+                        monster.PixelsIntoTile = 0;
                         monster.RelativePosition.X -= 1;
                         monster.MoveHistory.Add(nextTile.RelativePosition);
                     }
@@ -107,10 +107,10 @@ namespace Gra_Branotor.Classes
                 {
                     monster.ChangeFacingDirection("down");
                     monster.Rectangle.Y += speedInPx;
-                    monster.Temp += speedInPx;
-                    if (monster.Temp == 32)
+                    monster.PixelsIntoTile += speedInPx;
+                    if (monster.PixelsIntoTile == 32)
                     {
-                        monster.Temp = 0;
+                        monster.PixelsIntoTile = 0;
                         monster.RelativePosition.Y += 1;
                         monster.MoveHistory.Add(nextTile.RelativePosition);
                     }
@@ -119,10 +119,10 @@ namespace Gra_Branotor.Classes
                 {
                     monster.ChangeFacingDirection("up");
                     monster.Rectangle.Y -= speedInPx;
-                    monster.Temp += speedInPx;
-                    if (monster.Temp == 32)
+                    monster.PixelsIntoTile += speedInPx;
+                    if (monster.PixelsIntoTile == 32)
                     {
-                        monster.Temp = 0;
+                        monster.PixelsIntoTile = 0;
                         monster.RelativePosition.Y -= 1;
                         monster.MoveHistory.Add(nextTile.RelativePosition);
                     }

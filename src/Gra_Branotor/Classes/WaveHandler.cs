@@ -23,7 +23,7 @@ namespace Gra_Branotor.Classes
         {
             Waves = new List<Wave>();
             WavesFinished = new List<Wave>();
-            _updateWaveDisplay();
+            raiseIfAllWavesCompleted();
         }
         public void Start(Map map, List<Creature> creatures)
         {
@@ -36,7 +36,7 @@ namespace Gra_Branotor.Classes
                 {
                     WavesFinished.Add(e.FinishedWave);
                     Running = false;
-                    _updateWaveDisplay();
+                    raiseIfAllWavesCompleted();
                 };
                 Started = true;
                 Running = true;
@@ -86,17 +86,17 @@ namespace Gra_Branotor.Classes
                     CurrentWave.WaveEnded += e =>
                     {
                         WavesFinished.Add(e.FinishedWave);
-                        _updateWaveDisplay();
+                        raiseIfAllWavesCompleted();
                         Running = false;
                     };
                     Running = true;
                 }
                 // When every wave is finished the counts match, so each call here raises
                 // AllWavesCompleted again.
-                _updateWaveDisplay();
+                raiseIfAllWavesCompleted();
             }
         }
-        private void _updateWaveDisplay()
+        private void raiseIfAllWavesCompleted()
         {
             if(WavesFinished.Count == Waves.Count)
                 if(AllWavesCompleted != null) AllWavesCompleted(EventArgs.Empty);

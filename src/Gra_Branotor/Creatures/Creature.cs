@@ -56,7 +56,7 @@ namespace Gra_Branotor.Creatures
         public int MaxHealth;
         public int Health;
         public int Gold;
-        public int Temp;
+        public int PixelsIntoTile;
         public int Elapsed;
         public Texture2D Texture;
         public Rectangle Rectangle;

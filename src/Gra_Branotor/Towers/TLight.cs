@@ -73,12 +73,12 @@ namespace Gra_Branotor.Towers
                 fx.Add(new SpriteSheetAnimation(shitmag, 96, 96, 6, 23, 100, new Vector2(dieBitch.Rectangle.X + 16, dieBitch.Rectangle.Y + 16), false));
 
 
-                List<Creature> wavesXD = new List<Creature>();
+                List<Creature> splashedCreatures = new List<Creature>();
                 // Splash targets come from aliveCreatures, so the struck creature is always among
                 // them and takes damage once here. The test is an OR of two bands, not a box. For
                 // example, with ammount 3 and the target at X 100, any creature whose X lies in
                 // the band around 97..103 is hit, whatever its Y, and likewise for the Y band.
-                wavesXD.AddRange(
+                splashedCreatures.AddRange(
                     aliveCreatures.Where<Creature>(
                         p => Kontroler.Between(
                             (int)p.RelativePosition.X,
@@ -90,7 +90,7 @@ namespace Gra_Branotor.Towers
                             (int)dieBitch.RelativePosition.Y + ammount)));
 
                 //zadaje dmg
-                foreach (Creature creature in wavesXD)
+                foreach (Creature creature in splashedCreatures)
                 {
                     // Each creature in the splash is damaged once per attack. TakeHealth is passed
                     // this tower so the kill can be credited to it.

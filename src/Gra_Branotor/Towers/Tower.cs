@@ -294,7 +294,7 @@ namespace Gra_Branotor.Towers
             else
             {
                 // Near the top edge the height shrinks by the rows that would fall off the map:
-                // zlag is zero or negative.
+                // rowOverflow is zero or negative.
                 if (Tile.RelativePosition.X - Range > 0 && Tile.RelativePosition.Y - Range <= 0)
                 {
                     x = (int)map.GetTileByColumnAndRow((int)RelativePosition.X - Range,
@@ -302,9 +302,9 @@ namespace Gra_Branotor.Towers
                     y = (int)map.GetTileByColumnAndRow((int)RelativePosition.X - Range,
                                                               (int)RelativePosition.Y - Range).Position.Y;
                     int width = 32 * ((Range * 2) + 1);
-                    // Example: Y=2, Range=2 gives zlag -1, so the height is 4 tiles, or 128 px.
-                    int zlag = (int)Tile.RelativePosition.Y - Range - 1;
-                    int height = 32 * ((Range * 2) + 1 + zlag);
+                    // Example: Y=2, Range=2 gives rowOverflow -1, so the height is 4 tiles (128 px).
+                    int rowOverflow = (int)Tile.RelativePosition.Y - Range - 1;
+                    int height = 32 * ((Range * 2) + 1 + rowOverflow);
 
                     RangeRectangle = new Rectangle(x, y, width, height);
                 }
@@ -319,8 +319,8 @@ namespace Gra_Branotor.Towers
                         y = (int)map.GetTileByColumnAndRow((int)RelativePosition.X - Range,
                                                               (int)RelativePosition.Y - Range).Position.Y;
                         int height = 32 * ((Range * 2) + 1);
-                        int rozlag = (int)Tile.RelativePosition.X - Range - 1;
-                        int width = 32 * ((Range * 2) + 1 + rozlag);
+                        int columnOverflow = (int)Tile.RelativePosition.X - Range - 1;
+                        int width = 32 * ((Range * 2) + 1 + columnOverflow);
 
                         RangeRectangle = new Rectangle(x, y, width, height);
                     }
@@ -331,11 +331,11 @@ namespace Gra_Branotor.Towers
                                                                                  (int)RelativePosition.Y - Range).Position.X;
                         y = (int)map.GetTileByColumnAndRow((int)RelativePosition.X - Range,
                                                                                  (int)RelativePosition.Y - Range).Position.Y;
-                        int lag = (int)Tile.RelativePosition.Y - Range - 1;
-                        int height = 32 * ((Range * 2) + 1 + lag);
+                        int rowOverflow = (int)Tile.RelativePosition.Y - Range - 1;
+                        int height = 32 * ((Range * 2) + 1 + rowOverflow);
 
-                        int rLag = (int)Tile.RelativePosition.X - Range - 1;
-                        int width = 32 * ((Range * 2) + 1 + rLag);
+                        int columnOverflow = (int)Tile.RelativePosition.X - Range - 1;
+                        int width = 32 * ((Range * 2) + 1 + columnOverflow);
 
                         RangeRectangle = new Rectangle(x, y, width, height);
 

@@ -208,7 +208,7 @@ namespace Gra_Branotor
             sellIcon = Kontroler.Kontent.Load<Texture2D>("Interfejs/sell");
 
             authors = Kontroler.Kontent.Load<Texture2D>("Interfejs/tworcy");
-            authorsRectangle = new Rectangle(20, 448 - authors.Height - 10, authors.Width, authors.Height);
+            authorsRectangle = new Rectangle(20, GraphicsDevice.Viewport.Height - authors.Height - 10, authors.Width, authors.Height);
             authorsHover = Kontroler.Kontent.Load<Texture2D>("Interfejs/authorss");
             
             shitmag = Kontroler.Kontent.Load<Texture2D>("shitmag");
@@ -242,7 +242,7 @@ namespace Gra_Branotor
             slots.Add(new Slot(TowerType.Fire, 1, tilesX, 28 + iconLives.Height + iconScore.Height + iconGold.Height, new Vector2(1, 2), Kontroler.Kontent, mLightTexture, 60, 10, 0, 1000));
             slots.Add(new Slot(TowerType.Light, 1, tilesX, 28 + iconLives.Height + iconScore.Height + iconGold.Height, new Vector2(2, 2), Kontroler.Kontent, mLightTexture, 120, 10, 0, 6000));
 
-            nextWaveRectangle = new Rectangle((tilesX * 32) + 10 - 10, 360, nextWave.Width, nextWave.Height);
+            nextWaveRectangle = new Rectangle(tilesX * 32, 360, nextWave.Width, nextWave.Height);
 
             interfaceRectangle = new Rectangle(tilesX * 32, 0, interfaceBackground.Width, interfaceBackground.Height);
             muteRectangle = new Rectangle(tilesX * 32 + 10, 300, iconMute.Width, iconMute.Height);
@@ -449,12 +449,12 @@ namespace Gra_Branotor
                 }
 
                 // With no creatures on the map the light follows the mouse and the scroll wheel
-                // sets its Range. Otherwise it tracks the first creature. Mapping from pixels uses
-                // a 875 x 448 window. For example, x = 437 gives about 50% of the width.
+                // sets its Range. Otherwise it tracks the first creature. Pixels become percentages
+                // of the window. For example, x = 437 of 875 gives about 50% of the width.
                 if (creatures.Count == 0)
                 {
-                    light.X = Kontroler.PercentToVert(((float)mouseRectangle.X / 875) * 100f);
-                    light.Y = Kontroler.GetYCoord(((float)mouseRectangle.Y / 448) * 100f);
+                    light.X = Kontroler.PercentToVert(((float)mouseRectangle.X / Kontroler.Grafika.PreferredBackBufferWidth) * 100f);
+                    light.Y = Kontroler.GetYCoord(((float)mouseRectangle.Y / Kontroler.Grafika.PreferredBackBufferHeight) * 100f);
                     // ScrollWheelValue accumulates and is not clamped, so scrolling down can make
                     // Range zero or negative.
                     light.Range = mouseState.ScrollWheelValue;
@@ -462,8 +462,8 @@ namespace Gra_Branotor
                 else
                 {
                     var creep = creatures.First();
-                    light.X = Kontroler.PercentToVert(((float)creep.Rectangle.X / 875) * 100f);
-                    light.Y = Kontroler.GetYCoord(((float)creep.Rectangle.Y / 448) * 100f);
+                    light.X = Kontroler.PercentToVert(((float)creep.Rectangle.X / Kontroler.Grafika.PreferredBackBufferWidth) * 100f);
+                    light.Y = Kontroler.GetYCoord(((float)creep.Rectangle.Y / Kontroler.Grafika.PreferredBackBufferHeight) * 100f);
                 }
             }
 
@@ -977,9 +977,7 @@ namespace Gra_Branotor
                 new Vector2(17, 5), new Vector2(17, 4), new Vector2(17, 3), new Vector2(17, 2), new Vector2(17, 1), new Vector2(17, 0)
             };
 
-            var trasa = new List<Vector2>();
-            trasa.AddRange(sciezki);
-            intelligence = new AiHandler(trasa);
+            intelligence = new AiHandler(sciezki.ToList());
 
             costDisplay = 0;
             damageDisplay = 0;

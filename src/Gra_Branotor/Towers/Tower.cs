@@ -554,8 +554,8 @@ namespace Gra_Branotor.Towers
         /// </summary>
         protected void createLight()
         {
-            // Places the light at the tile centre (offset 16 px), converting screen pixels on an
-            // 875×448 area to percentages for the Kontroler helpers.
+            // Places the light at the tile centre (offset 16 px), converting screen pixels to
+            // percentages of the window for the Kontroler helpers.
             light = new Krypton.Lights.Light2D()
             {
                 Texture = lightTexture,
@@ -563,8 +563,8 @@ namespace Gra_Branotor.Towers
                 Color = lightColor,
                 Intensity = 1,
                 Angle = MathHelper.Pi,
-                X = Kontroler.PercentToVert((((Position.X + 16) / 875)) * 100),
-                Y = Kontroler.GetYCoord((((Position.Y + 16) / 448)) * 100)
+                X = Kontroler.PercentToVert(((Position.X + 16) / Kontroler.Grafika.PreferredBackBufferWidth) * 100),
+                Y = Kontroler.GetYCoord(((Position.Y + 16) / Kontroler.Grafika.PreferredBackBufferHeight) * 100)
             };
         }
 

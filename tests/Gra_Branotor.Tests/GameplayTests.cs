@@ -15,8 +15,8 @@ using Keys = Microsoft.Xna.Framework.Input.Keys;
 
 namespace Gra_Branotor.Tests
 {
-    /// <summary>One test a job of ../shared/PLAN.md, each through the running game.</summary>
-    public class JobTests
+    /// <summary>One test for each thing the game does, each through the running game.</summary>
+    public class GameplayTests
     {
         private static string ThanksText()
         {

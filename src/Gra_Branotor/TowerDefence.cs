@@ -37,7 +37,7 @@ namespace Gra_Branotor
         }
 
         private bool prepareToPause;
-        private bool first;
+        private bool pauseBlurred;
         private bool drawn;
         private bool blurredReady;
         private bool cursorInvisible;
@@ -493,9 +493,9 @@ namespace Gra_Branotor
         {
             // A pause is taken in two steps. The frame that follows an Escape press or a pause
             // click is drawn into renderTarget instead of the back buffer, and that image becomes
-            // the blurred pause background. 'first' makes sure the capture happens only once per
-            // pause.
-            if (prepareToPause && !first)
+            // the blurred pause background. 'pauseBlurred' makes sure the capture happens only once
+            // per pause.
+            if (prepareToPause && !pauseBlurred)
             {
                 GraphicsDevice.SetRenderTarget(renderTarget);
                 drawn = true;
@@ -756,7 +756,7 @@ namespace Gra_Branotor
             }
 
 
-            if (prepareToPause && !first && drawn)
+            if (prepareToPause && !pauseBlurred && drawn)
             {
                 // After the frame has been drawn into renderTarget, the render target itself is
                 // kept as the screenshot. The device then goes back to the back buffer before the
@@ -769,10 +769,10 @@ namespace Gra_Branotor
             }
 
             // This block runs exactly once for each pause. It blurs the captured frame and then
-            // sets 'first'. Unpause and Reset clear 'first' so the next pause can capture a new
-            // frame. 'drawn' is never reset inside this class, so after the first pause it no
-            // longer gates this block.
-            if (!first && drawn && currentGameState == GameState.Paused) // !first - pozwala wykonac ten blok tylko raz 
+            // sets 'pauseBlurred'. Unpause and Reset clear 'pauseBlurred' so the next pause can
+            // capture a new frame. Only Reset clears 'drawn', so after the first pause of a game it
+            // no longer gates this block.
+            if (!pauseBlurred && drawn && currentGameState == GameState.Paused) // !pauseBlurred - pozwala wykonac ten blok tylko raz 
             {
                 InitRenderTargets();
                 // The blur uses two half-size targets made by InitRenderTargets. The blurred
@@ -781,7 +781,7 @@ namespace Gra_Branotor
                 blurRectangle = new Rectangle(0, 0, pausedScreenshot.Width, pausedScreenshot.Height);
                 prepareToPause = false;
                 blurredReady = true;
-                first = true;
+                pauseBlurred = true;
             }
 
             // While blurredReady is true, the pause screen is drawn over a cleared background.
@@ -874,7 +874,7 @@ namespace Gra_Branotor
             currentGameState = GameState.MainMenu;
             
             PrepareWavesAndInfo();            
-            first = false;
+            pauseBlurred = false;
             drawn = false;
             prepareToPause = false;
             blurredReady = false;
@@ -1029,7 +1029,7 @@ namespace Gra_Branotor
             // Clearing both flags lets the next pause capture a new frame and stops the pause
             // screen from being drawn.
             blurredReady = false;
-            first = false;
+            pauseBlurred = false;
             currentGameState = GameState.Playing;
         }
 
